@@ -126,11 +126,10 @@ public class LureBoxCooldownUI : MonoBehaviour
             // it.
             if (timerObj == null) yield break;
 
-            // Only hours, minutes and seconds are shown, so 90000 seconds shows as 01:00:00,
-            // dropping the day.
+            // Hours are not wrapped at 24, so 90000 seconds shows as 25:00:00.
             System.TimeSpan t = System.TimeSpan.FromSeconds(remaining);
             string display = string.Format("⏱ {0:D2}:{1:D2}:{2:D2}",
-                t.Hours,
+                (int)t.TotalHours,
                 t.Minutes,
                 t.Seconds
             );
