@@ -142,7 +142,7 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject gameObject)
             {
-                gameObject.transform.Detach();
+                gameObject.transform.SetParent(null, false);
                 foreach (Transform child in gameObject.transform.children.ToArray()) DestroyNow(child.gameObject);
                 foreach (Component component in gameObject.components.ToArray()) DestroyNow(component);
                 objects.Remove(gameObject);

@@ -73,12 +73,6 @@ namespace UnityEngine
             children = other.children;
             foreach (Transform child in children) child.parentTransform = this;
         }
-
-        internal void Detach()
-        {
-            parentTransform?.children.Remove(this);
-            parentTransform = null;
-        }
     }
 
     public class RectTransform : Transform
