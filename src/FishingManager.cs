@@ -69,6 +69,7 @@ public class FishingManager : MonoBehaviour
         if (fishingTimeout > 0 && Time.time > fishingTimeout)
         {
             Debug.LogWarning("[Fishing] Fishing timed out. Resetting.");
+            FishingLineRenderer.instance.StopFishing();
             isFishing = false;
             fishingTimeout = -1f;
         }
@@ -124,6 +125,8 @@ public class FishingManager : MonoBehaviour
             return;
         }
 
+        // A stop still pending from the last result would take down this new line.
+        CancelInvoke(nameof(StopFishingVisual));
         isFishing = true;
         // This deadline is checked in Update. A server result or closing the panel resets it to
         // -1, which means inactive.
@@ -147,7 +150,7 @@ public class FishingManager : MonoBehaviour
     public void ReceiveFishingResult(int itemID, int amount = 1)
     {
         // The state is cleared immediately so a new cast is possible even while the bite animation
-        // plays.
+        // plays; such a cast cancels the stop invoked below.
         isFishing = false;
         fishingTimeout = -1f;
 

@@ -107,6 +107,7 @@ public class VendingMachineUI : MonoBehaviour
         addItemView.SetActive(false);
         listedView.SetActive(false);
         earningsView.SetActive(false);
+        addStockView.SetActive(false);
         // The empty view doubles as a loading screen, with the add button hidden until the server
         // answers.
         emptyText.text = "Loading...";

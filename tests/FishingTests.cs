@@ -40,6 +40,14 @@ public class FishingTests : SceneTest
         Assert.True(Gone("FishingLine_0"));
         Assert.True(Gone("Bobber_0"));
         Assert.Equal("fishingLineStop()", Sent()[2]);
+
+        Cast(13, 2);
+        FishingManager.instance.ReceiveFishingResult(-1);
+        Run(0.1f);
+        Cast(13, 2);  // while the bite still shows
+        Run(0.5f);
+        Assert.False(Gone("FishingLine_0"));
+        Assert.Equal("fishingRequest(23, 13, 2, 211)", Sent()[^1]);
     }
 
     [Fact]
@@ -83,6 +91,8 @@ public class FishingTests : SceneTest
         Assert.DoesNotContain("timed out", Log);
         Run(0.2f);
         Assert.Contains("Warning: [Fishing] Fishing timed out. Resetting.", Log);
+        Assert.True(Gone("FishingLine_0"));
+        Assert.Equal("fishingLineStop()", Sent()[^1]);
         int sent = Sent().Length;
         Cast(13, 2);
         Assert.Equal("fishingRequest(23, 13, 2, 211)", Sent()[sent + 1]);

@@ -257,6 +257,9 @@ public class PanelTests : SceneTest
             Click(machine.addStockConfirmButton);
             ShowsError("Enter a valid amount!");
         }
-        Assert.Equal(new[] { "vendingMachineRequest((11.00, 3.00))" }, Sent());
+        Click(machine.addStockCancelButton);
+        machine.OpenPanel(new Vector2(2, 3));  // another machine, before its reply
+        Assert.False(machine.addStockView.activeSelf);
+        Assert.Equal(new[] { "vendingMachineRequest((11.00, 3.00))", "vendingMachineRequest((2.00, 3.00))" }, Sent());
     }
 }
