@@ -53,6 +53,10 @@ public class FishingLineRenderer : MonoBehaviour {
     /// </summary>
     Dictionary<int, FishingVisual> activeFishingVisuals = new Dictionary<int, FishingVisual>();
 
+    // Built once and shared by every line and splash, so casting does not leak new ones.
+    private Material lineMaterial;
+    private Sprite splashSprite;
+
     private void Awake() {
         if (instance == null) instance = this;
     }
@@ -123,7 +127,8 @@ public class FishingLineRenderer : MonoBehaviour {
         fv.lineRenderer.positionCount = lineSegments;
         fv.lineRenderer.startWidth = lineWidth;
         fv.lineRenderer.endWidth = lineWidth * 0.5f;
-        fv.lineRenderer.material = new Material(Shader.Find("Sprites/Default"));
+        if (lineMaterial == null) lineMaterial = new Material(Shader.Find("Sprites/Default"));
+        fv.lineRenderer.material = lineMaterial;
         fv.lineRenderer.startColor = lineColor;
         fv.lineRenderer.endColor = lineColor;
         fv.lineRenderer.sortingOrder = 10;
@@ -203,12 +208,12 @@ public class FishingLineRenderer : MonoBehaviour {
 
     private IEnumerator SplashEffect(Vector2 position) {
         GameObject[] particles = new GameObject[splashParticleCount];
+        if (splashSprite == null) splashSprite = CreateCircleSprite(8);
         for (int i = 0; i < splashParticleCount; i++) {
             GameObject p = new GameObject("Splash_" + i);
             p.transform.position = position;
             SpriteRenderer sr = p.AddComponent<SpriteRenderer>();
-            // A new texture and sprite are created for every particle on every splash.
-            sr.sprite = CreateCircleSprite(8);
+            sr.sprite = splashSprite;
             sr.color = new Color(0.5f, 0.8f, 1f, 0.8f);
             sr.sortingOrder = 12;
             p.transform.localScale = Vector3.one * 0.08f;

@@ -234,8 +234,9 @@ public class LightningBulletProjectile : MonoBehaviour
     private static Material GetAdditiveMaterial()
     {
         if (_additiveMat != null) return _additiveMat;
-        _additiveMat = new Material(Shader.Find("Sprites/Default"));
-        // Source-alpha over one blend adds light, so overlapping particles brighten.
+        // The additive particle shader blends source-alpha over one, adding light, so overlapping
+        // particles brighten; Sprites/Default would ignore the blend settings below.
+        _additiveMat = new Material(Shader.Find("Legacy Shaders/Particles/Additive"));
         _additiveMat.SetInt("_SrcBlend", (int)UnityEngine.Rendering.BlendMode.SrcAlpha);
         _additiveMat.SetInt("_DstBlend", (int)UnityEngine.Rendering.BlendMode.One);
         _additiveMat.SetInt("_ZWrite", 0);

@@ -9,6 +9,8 @@ public class LureBoxCooldownUI : MonoBehaviour
     public static LureBoxCooldownUI instance;
     private Dictionary<UnityEngine.Vector2, GameObject> activeTimers =
         new Dictionary<UnityEngine.Vector2, GameObject>();
+    // One background sprite shared by every label, so labels do not leak textures.
+    private Sprite roundedRect;
 
     void Awake()
     {
@@ -76,7 +78,8 @@ public class LureBoxCooldownUI : MonoBehaviour
         bg.transform.SetParent(canvasObj.transform);
         bg.transform.localPosition = Vector3.zero;
         SpriteRenderer bgSR = bg.AddComponent<SpriteRenderer>();
-        bgSR.sprite = CreateRoundedRect();
+        if (roundedRect == null) roundedRect = CreateRoundedRect();
+        bgSR.sprite = roundedRect;
         bgSR.color = new Color(0f, 0f, 0f, 0.75f);
         bgSR.sortingOrder = 15;
         bg.transform.localScale = new Vector3(1.8f, 0.5f, 1f);
@@ -167,7 +170,7 @@ public class LureBoxCooldownUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Builds a fresh solid white texture per label that is never reused or freed.
+    /// Builds the solid white texture that every label's background shares.
     /// </summary>
     private Sprite CreateRoundedRect()
     {

@@ -202,9 +202,9 @@ public class ThorHammerEffect : MonoBehaviour
     private static Material GetAdditiveMat()
     {
         if (_additiveMat != null) return _additiveMat;
-        // SrcAlpha/One blending adds colour onto what is behind, so overlapping particles brighten
-        // toward white.
-        _additiveMat = new Material(Shader.Find("Sprites/Default"));
+        // The additive particle shader's SrcAlpha/One blending adds colour onto what is behind, so
+        // overlapping particles brighten toward white; Sprites/Default has fixed alpha blending.
+        _additiveMat = new Material(Shader.Find("Legacy Shaders/Particles/Additive"));
         _additiveMat.SetInt("_SrcBlend", (int)UnityEngine.Rendering.BlendMode.SrcAlpha);
         _additiveMat.SetInt("_DstBlend", (int)UnityEngine.Rendering.BlendMode.One);
         _additiveMat.SetInt("_ZWrite", 0);

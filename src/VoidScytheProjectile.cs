@@ -80,7 +80,7 @@ public class VoidScytheProjectile : MonoBehaviour
             sr.sprite = CreateCircleSprite();
             sr.sortingOrder = 2003;
 
-            Material particleMat = new Material(Shader.Find("Sprites/Default"));
+            Material particleMat = new Material(Shader.Find("Legacy Shaders/Particles/Additive"));
             particleMat.SetInt("_SrcBlend", (int)UnityEngine.Rendering.BlendMode.SrcAlpha);
             particleMat.SetInt("_DstBlend", (int)UnityEngine.Rendering.BlendMode.One);
             particleMat.SetInt("_ZWrite", 0);
@@ -132,7 +132,7 @@ public class VoidScytheProjectile : MonoBehaviour
                 sr.sprite = CreateCircleSprite();
                 sr.sortingOrder = 2002;
 
-                Material particleMat = new Material(Shader.Find("Sprites/Default"));
+                Material particleMat = new Material(Shader.Find("Legacy Shaders/Particles/Additive"));
                 particleMat.SetInt("_SrcBlend", (int)UnityEngine.Rendering.BlendMode.SrcAlpha);
                 particleMat.SetInt("_DstBlend", (int)UnityEngine.Rendering.BlendMode.One);
                 particleMat.SetInt("_ZWrite", 0);
@@ -171,7 +171,7 @@ public class VoidScytheProjectile : MonoBehaviour
             sr.sprite = CreateCircleSprite();
             sr.sortingOrder = 2004;
 
-            Material particleMat = new Material(Shader.Find("Sprites/Default"));
+            Material particleMat = new Material(Shader.Find("Legacy Shaders/Particles/Additive"));
             particleMat.SetInt("_SrcBlend", (int)UnityEngine.Rendering.BlendMode.SrcAlpha);
             particleMat.SetInt("_DstBlend", (int)UnityEngine.Rendering.BlendMode.One);
             particleMat.SetInt("_ZWrite", 0);
