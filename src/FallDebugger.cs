@@ -98,7 +98,7 @@ public class FallDebugger : MonoBehaviour {
         // still show velocity even though the transform isn't moving), so we watch the
         // actual transform: input held, transform not progressing.
         float vy = rb.velocity.y;
-        Vector2 pos = (Vector2)transform.position;
+        Vector2 pos = transform.position;
         // A step of more than one unit in one physics step is treated as a teleport rather than
         // physics movement.
         if (hasPrevPos && (pos - prevPos).magnitude > 1f) {

@@ -35,7 +35,7 @@ public class FishingManager : MonoBehaviour
         // the 10 s deadline passes.
         if (isFishing && (fishingTimeout <= 0 || Time.time <= fishingTimeout))
         {
-            float distanceMoved = Vector2.Distance((Vector2)GameManager.players[Client.instance.myId].transform.position, fishingStartPosition);
+            float distanceMoved = Vector2.Distance(GameManager.players[Client.instance.myId].transform.position, fishingStartPosition);
             if (distanceMoved > 0.5f)
             {
                 FishingLineRenderer.instance.StopFishing();
@@ -79,7 +79,7 @@ public class FishingManager : MonoBehaviour
         // Clicks that land on UI are not treated as casts.
         if (EventSystem.current.IsPointerOverGameObject()) return;
 
-        Vector2 mousePosition = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        Vector2 mousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         // This uses floor rather than rounding to map the click to a tile index.
         Vector2Int tilePosition = new Vector2Int(Mathf.FloorToInt(mousePosition.x), Mathf.FloorToInt(mousePosition.y));
 

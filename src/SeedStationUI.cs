@@ -138,8 +138,7 @@ public class SeedStationUI : MonoBehaviour
             btnTextRect.offsetMin = Vector2.zero;
             btnTextRect.offsetMax = Vector2.zero;
 
-            int capturedIndex = index;
-            actualButton.onClick.AddListener(() => OnTradePressed(capturedIndex));
+            actualButton.onClick.AddListener(() => OnTradePressed(index));
 
             rows.Add(row);
         }
